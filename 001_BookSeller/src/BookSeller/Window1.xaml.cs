@@ -1,0 +1,62 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Data.Services.Client;
+using System.Data.Services;
+using BookShopModel;
+
+namespace BookSeller
+{
+    /// <summary>
+    /// Interaction logic for Window1.xaml
+    /// </summary>
+    public partial class Window1 : Window
+    {
+        BookShopEntities bs = null;
+        DataServiceCollection<Category> _bookShopCollection = null;
+
+        public Window1()
+        {
+            InitializeComponent();
+            
+            bs = new BookShopEntities(new Uri("http://localhost:7995/BookService.svc/"));
+            // Expand("Book") loads each category with its books in one request. The collection is
+            // tracked by bs, so changes to it are recorded for SaveChanges.
+            _bookShopCollection = DataServiceCollection.CreateTracked<Category>(bs, bs.Category.Expand("Book"));
+            // Bind the Category with Book first.
+            grdBook.DataContext = _bookShopCollection;
+        }
+           
+        /// <summary>
+        /// Sends every change pending in bs in one call.
+        /// </summary>
+        private void btnSaveChanges_Click(object sender, RoutedEventArgs e)
+        {
+            // Save the changes back
+                bs.SaveChanges();
+        }
+
+        private void btnAddBook_Click(object sender, RoutedEventArgs e)
+        {
+            Category publisher = cmbCategories.SelectedItem as Category;
+            // With no category selected, nothing is added.
+            if (publisher == null)
+            {
+                return;
+            }
+
+            // Convert throws on text that is not a number, or on a page count outside -32768 to
+            // 32767. In that case no book is added.
+            Book book = new Book()
+                {
+                    ListPrice = Convert.ToDecimal(txtListPrice.Text),
+                    Name = txtName.Text,
+                    PageSize = Convert.ToInt16(txtPageSize.Text),
+                    Category = publisher
+                };
+            publisher.Book.Add(book);
+        }
+    }            
+
+       
+}
