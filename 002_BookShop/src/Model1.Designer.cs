@@ -1,10 +1,13 @@
 using System;
 using System.ComponentModel;
-using System.Data.EntityClient;
-using System.Data.Objects;
-using System.Data.Objects.DataClasses;
+using System.Data.Entity.Core.EntityClient;
+using System.Data.Entity.Core.Objects;
+using System.Data.Entity.Core.Objects.DataClasses;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
+
+[assembly: EdmSchema]
+[assembly: EdmRelationship("BookShopModel", "FK_Book_Category", "Category", System.Data.Entity.Core.Metadata.Edm.RelationshipMultiplicity.One, typeof(BookShop.Category), "Book", System.Data.Entity.Core.Metadata.Edm.RelationshipMultiplicity.Many, typeof(BookShop.Book))]
 
 namespace BookShop
 {

@@ -22,7 +22,7 @@ namespace BookSeller
             bs = new BookShopEntities(new Uri("http://localhost:7995/BookService.svc/"));
             // Expand("Book") loads each category with its books in one request. The collection is
             // tracked by bs, so changes to it are recorded for SaveChanges.
-            _bookShopCollection = DataServiceCollection.CreateTracked<Category>(bs, bs.Category.Expand("Book"));
+            _bookShopCollection = new DataServiceCollection<Category>(bs.Category.Expand("Book"));
             // Bind the Category with Book first.
             grdBook.DataContext = _bookShopCollection;
         }

@@ -220,7 +220,7 @@ namespace BookShopModel
         /// Starts as an empty collection, so Book is not null on a new Category unless the setter
         /// assigns null.
         /// </summary>
-        private DataServiceCollection<Book> _Book = DataServiceCollection.Create<Book>();
+        private DataServiceCollection<Book> _Book = new DataServiceCollection<Book>(null, TrackingMode.None);
         /// <summary>
         /// Create a new Category object.
         /// </summary>
