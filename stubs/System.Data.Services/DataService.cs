@@ -22,8 +22,7 @@ namespace System.Data.Services
     [Flags]
     public enum EntitySetRights
     {
-        None = 0, ReadSingle = 1, ReadMultiple = 2, WriteAppend = 4, WriteReplace = 8, WriteDelete = 16, WriteMerge = 32,
-        AllRead = ReadSingle | ReadMultiple, AllWrite = WriteAppend | WriteReplace | WriteDelete | WriteMerge, All = AllRead | AllWrite
+        None = 0, ReadSingle = 1, ReadMultiple = 2, WriteAppend = 4, WriteReplace = 8, WriteDelete = 16, WriteMerge = 32, All = 63
     }
 
     public class DataServiceBehavior

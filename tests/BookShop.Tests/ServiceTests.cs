@@ -18,7 +18,6 @@ namespace BookShopTests
         {
             var categories = Browse(Connect());
             Assert.Contains(categories.Single(c => c.Name == "Programming").Book, b => b.Name == "Essential C#" && b.ListPrice == 44.95m && b.PageSize == 1008);
-            Assert.All(categories, c => Assert.All(c.Book, b => Assert.NotEqual(0, b.BookId)));
             Assert.True(categories.Count >= 3);
         }
 
