@@ -144,7 +144,7 @@ namespace System.Data.Services
                         case "POST":
                             var entry = XElement.Load(request.InputStream);
                             object added;
-                            if (nav != null && hasKey)
+                            if (nav != null)
                                 ((IRelatedEnd)nav.GetValue(entity)).Add(added = Activator.CreateInstance(nav.PropertyType.GetGenericArguments()[0]));
                             else if (!hasKey)
                                 db.AddObject(set.Name, added = Activator.CreateInstance(set.PropertyType.GetGenericArguments()[0]));
