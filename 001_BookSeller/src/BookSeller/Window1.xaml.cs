@@ -32,8 +32,16 @@ namespace BookSeller
         /// </summary>
         private void btnSaveChanges_Click(object sender, RoutedEventArgs e)
         {
-            // Save the changes back
+            // Save the changes back. When the service can't be reached or refuses a change, say so;
+            // the changes not saved stay pending in bs.
+            try
+            {
                 bs.SaveChanges();
+            }
+            catch (DataServiceRequestException ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
 
         private void btnAddBook_Click(object sender, RoutedEventArgs e)
@@ -45,13 +53,18 @@ namespace BookSeller
                 return;
             }
 
-            // Convert throws on text that is not a number, or on a page count outside -32768 to
-            // 32767. In that case no book is added.
+            // Text that is not a number, or a page count outside -32768 to 32767, adds no book.
+            decimal listPrice;
+            short pageSize;
+            if (!decimal.TryParse(txtListPrice.Text, out listPrice) || !short.TryParse(txtPageSize.Text, out pageSize))
+            {
+                return;
+            }
             Book book = new Book()
                 {
-                    ListPrice = Convert.ToDecimal(txtListPrice.Text),
+                    ListPrice = listPrice,
                     Name = txtName.Text,
-                    PageSize = Convert.ToInt16(txtPageSize.Text),
+                    PageSize = pageSize,
                     Category = publisher
                 };
             publisher.Book.Add(book);
