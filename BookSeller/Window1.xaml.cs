@@ -46,9 +46,9 @@ namespace BookSeller
 
         private void btnAddBook_Click(object sender, RoutedEventArgs e)
         {
-            Category publisher = cmbCategories.SelectedItem as Category;
+            Category category = cmbCategories.SelectedItem as Category;
             // With no category selected, nothing is added.
-            if (publisher == null)
+            if (category == null)
             {
                 return;
             }
@@ -65,9 +65,9 @@ namespace BookSeller
                     ListPrice = listPrice,
                     Name = txtName.Text,
                     PageSize = pageSize,
-                    Category = publisher
+                    Category = category
                 };
-            publisher.Book.Add(book);
+            category.Book.Add(book);
         }
     }            
 

@@ -25,9 +25,9 @@ namespace BookShopTests
         public void BooksAddedToSelectedCategoryAreSaved()
         {
             var bs = Connect();
-            var publisher = Browse(bs).Single(c => c.Name == "Databases");
-            publisher.Book.Add(new Book { Name = "SQL Basics", ListPrice = 19.5m, PageSize = 320, Category = publisher });
-            publisher.Book.Add(new Book { Name = "Query Plans", ListPrice = 31m, PageSize = 410, Category = publisher });
+            var category = Browse(bs).Single(c => c.Name == "Databases");
+            category.Book.Add(new Book { Name = "SQL Basics", ListPrice = 19.5m, PageSize = 320, Category = category });
+            category.Book.Add(new Book { Name = "Query Plans", ListPrice = 31m, PageSize = 410, Category = category });
             bs.SaveChanges();
 
             var saved = Browse(Connect()).Single(c => c.Name == "Databases").Book;
@@ -66,8 +66,8 @@ namespace BookShopTests
         public void RefusedAndMissingEntitiesAreErrorsAndTheServiceGoesOn()
         {
             var bs = Connect();
-            var publisher = Browse(bs).First();
-            publisher.Book.Add(new Book { ListPrice = 1m, PageSize = 1, Category = publisher });
+            var category = Browse(bs).First();
+            category.Book.Add(new Book { ListPrice = 1m, PageSize = 1, Category = category });
             var refused = Assert.Throws<DataServiceRequestException>(() => bs.SaveChanges());
             Assert.Equal(400, Assert.IsType<DataServiceClientException>(refused.InnerException).StatusCode);
 
